@@ -1,0 +1,14 @@
+using DataAccess;
+using CoRGEngine.Enum;
+
+namespace CoRGEngine.Data {
+	[DataClass("CoRG_QuestStateSave")]
+	public class QuestStateSave : DataObject {
+		[DataField( FieldLength = 255)]
+		public string QuestId { get; set; }
+		[DataField(FieldLength = 255)]
+		public string SavegameId { get; set; }
+		[DataField()]
+		public QuestState State { get; set; }
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace CoRGEngine.Enum {
+	public enum CacheMode {
+		NoCaching,
+		KeepLoaded,
+		Preload
+	}
+}

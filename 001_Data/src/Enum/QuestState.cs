@@ -1,0 +1,10 @@
+using System;
+
+namespace CoRGEngine.Enum {
+	public enum QuestState {
+		Open,
+		Done,
+		Aborted,
+		ClosedByEngine
+	}
+}

@@ -1,0 +1,11 @@
+using DataAccess.MSSQL;
+
+namespace DataAccess.Engine
+{
+    public class DataAccessEngine
+    {
+        public void Load(object inObject, SelectQuery inQuery)
+        {
+        }
+    }
+}

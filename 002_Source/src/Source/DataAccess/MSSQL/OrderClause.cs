@@ -1,0 +1,8 @@
+namespace DataAccess
+{
+  public class OrderClause
+  {
+    public string Name { get; set; }
+    public SortingOrder Order { get; set; }
+  }
+}

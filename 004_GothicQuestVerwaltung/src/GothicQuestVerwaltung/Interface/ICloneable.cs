@@ -1,0 +1,9 @@
+using System;
+
+namespace GothicQuestVerwaltung.Interface
+{
+    public interface ICloneable<T> : IGenericClonable
+    {
+        T Clone();
+    }
+}

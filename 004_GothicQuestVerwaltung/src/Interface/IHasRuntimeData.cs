@@ -1,0 +1,12 @@
+using GothicQuestVerwaltung.Model;
+
+namespace GothicQuestVerwaltung.Interface
+{
+	public interface IHasRuntimeData
+	{
+		RuntimeData RuntimeData
+		{
+			get; set;
+		}
+	}
+}

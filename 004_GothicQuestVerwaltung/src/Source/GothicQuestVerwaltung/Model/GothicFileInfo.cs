@@ -1,0 +1,10 @@
+using System;
+
+namespace GothicQuestVerwaltung.Model
+{
+    public class GothicFileInfo
+	{
+		public string Extension { get; set; }
+		public GothicFileType Type { get; set; }
+	}
+}

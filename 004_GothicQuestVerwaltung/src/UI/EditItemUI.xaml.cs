@@ -1,0 +1,32 @@
+using System.Windows;
+using GothicQuestVerwaltung.Model;
+
+namespace GothicQuestVerwaltung.UI
+{
+    /// <summary>
+    /// Interaktionslogik für EditItemUI.xaml
+    /// </summary>
+    public partial class EditItemUI : Window
+    {
+        public EditItemUI()
+        {
+            InitializeComponent();
+        }
+        public EditItemUI(RuntimeData inData, GothicItem inCurrentItem, bool inEnabled = false)
+        : this()
+        {
+            Item.InsertItemDetails(inData, inCurrentItem, inEnabled);
+        }
+
+        private void SaveItem(object sender, RoutedEventArgs e)
+        {
+            if(Item.RuntimeData.Items.ContainsKey(Item.CurrentItem.Id))
+            {
+                Item.RuntimeData.Items.TryRemove(Item.CurrentItem.Id, out GothicItem item);
+            }
+            Item.RuntimeData.Items.TryAdd(Item.CurrentItem.Id, Item.CurrentItem.Clone());
+
+            Item.RuntimeData.Event.UpdateItem(Item.CurrentItem);
+        }
+    }
+}
