@@ -40,8 +40,8 @@ namespace DataAccess
 
     public enum SubClauseConnection
     {
-        And,
-        Or
+        And = ExpressionType.AndAlso,
+        Or = ExpressionType.OrElse
     }
 
     public enum SortingOrder

@@ -77,6 +77,11 @@ namespace DataAccess.MSSQL
                     Builder.Append("GG");
                     break;
             }
+            if (inValue is string || inValue is Guid)
+            {
+                Builder.Append("'" + inValue.ToString().Replace("'", "''") + "'");
+                return;
+            }
             Builder.Append(inValue);
             #endregion
         }

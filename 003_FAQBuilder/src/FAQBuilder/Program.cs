@@ -39,6 +39,7 @@ namespace FAQBuilder
                 tmpDataList[i].Id = i;
             }
             tmpMasterContent = tmpMasterContent.Replace("{{DocumentArray}}", @"[" + string.Join(",", tmpDataList) + @"]");
+            Directory.CreateDirectory(tmpOutPath);
 
             foreach (string tmpFilePath in Directory.EnumerateFiles(Path.Combine(tmpSourcePath, "Page")))
             {

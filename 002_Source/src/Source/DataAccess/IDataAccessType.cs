@@ -1,4 +1,3 @@
-using DataAccess.ExpressionSQL;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;

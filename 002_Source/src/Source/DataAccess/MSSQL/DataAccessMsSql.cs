@@ -72,8 +72,15 @@ namespace DataAccess.MSSQL
           tmpQuery.Append(item.Name + "=" + AddParameter(tmpParameters, inObject.GetValue(item)));
           tmpStarted = true;
         }
+        AppendPrimaryKeyWhere(tmpQuery, tmpParameters, inObject);
+      }
+      ExecuteQuery(tmpQuery, tmpParameters);
+    }
+
+    private void AppendPrimaryKeyWhere(StringBuilder tmpQuery, List<SqlParameter> tmpParameters, DataObject inObject)
+    {
         tmpQuery.Append(" Where ");
-        tmpStarted = false;
+        bool tmpStarted = false;
         foreach (var item in inObject.DataProperties.Where(inItem => inItem.GetDataField()?.PrimaryKey ?? false))
         {
           if (tmpStarted)
@@ -81,7 +88,10 @@ namespace DataAccess.MSSQL
           tmpQuery.Append(item.Name + "=" + AddParameter(tmpParameters, inObject.GetValue(item)));
           tmpStarted = true;
         }
-      }
+    }
+
+    private void ExecuteQuery(StringBuilder tmpQuery, List<SqlParameter> tmpParameters)
+    {
       using (SqlConnection tmpConnect = new SqlConnection(SQLConnection))
       {
         tmpConnect.Open();
@@ -177,6 +187,10 @@ namespace DataAccess.MSSQL
 
     public void Delete(DataObject inObject)
     {
+      StringBuilder tmpQuery = new StringBuilder("delete from " + inObject.TableName);
+      List<SqlParameter> tmpParameters = new List<SqlParameter>();
+      AppendPrimaryKeyWhere(tmpQuery, tmpParameters, inObject);
+      ExecuteQuery(tmpQuery, tmpParameters);
     }
 
     public IWhereClauseResolver GetNewResolver()

@@ -1,4 +1,3 @@
-using DataAccess.ExpressionSQL;
 using System;
 using System.Collections;
 using System.Collections.Generic;

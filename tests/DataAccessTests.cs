@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using System.Linq;
+using DataAccess;
+using DataAccess.Engine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    [DataClass("TestItem")]
+    public class TestItem : DataObject
+    {
+        [DataField(PrimaryKey = true)]
+        public string Id { get; set; } = Guid.NewGuid().ToString();
+        [DataField]
+        public string Name { get; set; }
+        [DataField]
+        public int Number { get; set; }
+    }
+
+    public class DataAccessTests
+    {
+        public static string UseXmlDatabase()
+        {
+            var tmpPath = Path.Combine(Path.GetTempPath(), "gqv-tests", Guid.NewGuid().ToString());
+            StaticEngineAccess.Get().Engine = new XmlFileStorage { DirectoryPath = Path.Combine(tmpPath, "DB") };
+            return tmpPath;
+        }
+
+        [Fact]
+        public void XmlFileStorage_SavesLoadsWithWhereAndOrderAndDeletes()
+        {
+            UseXmlDatabase();
+            new TestItem { Name = "a", Number = 1 }.Save();
+            new TestItem { Name = "b", Number = 2 }.Save();
+            var tmpDeleted = new TestItem { Name = "b", Number = 3 };
+            tmpDeleted.Save();
+
+            var tmpCollection = new DataCollection<TestItem>();
+            tmpCollection.Where(inItem => inItem.Name == "b");
+            tmpCollection.AddOrderBy(inItem => inItem.Number, SortingOrder.Descending);
+            Assert.Equal(new[] { 3, 2 }, tmpCollection.Select(inItem => inItem.Number));
+
+            tmpDeleted.Delete();
+            Assert.Equal(new[] { "a", "b" }, new DataCollection<TestItem>().Select(inItem => inItem.Name).OrderBy(inItem => inItem));
+        }
+
+        [Fact]
+        public void SqlWhereClauseResolver_QuotesStringsAndKeepsConnections()
+        {
+            string tmpValue = "o'b";
+            var tmpString = new ExpressionWhereClause();
+            tmpString.Where<TestItem, bool>(inItem => inItem.Name == tmpValue);
+            Assert.Equal("Name='o''b'", tmpString.GetSql());
+
+            var tmpNumber = new ExpressionWhereClause();
+            tmpNumber.Where<TestItem, bool>(inItem => inItem.Number != 5);
+            Assert.Equal("Number<>5", tmpNumber.GetSql());
+
+            var tmpMixed = new ExpressionWhereClause();
+            tmpMixed.Where<TestItem, bool>(inItem => inItem.Name == "a" && (inItem.Number == 1 || inItem.Number == 2));
+            Assert.Equal("(Name='a' AND (Number=1 OR Number=2))", tmpMixed.GetSql());
+        }
+    }
+}
