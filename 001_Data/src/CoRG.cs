@@ -14,7 +14,7 @@ namespace CoRGEngine {
 		public static List<Quest> GetOpenQuestsForCharacter(string inCharacterId) {
 			var tmpQuests = GetQuestsForCharacter(inCharacterId);
 			var tmpSeries = QuestSeries.Get();
-			tmpQuests.Where(inItem => {
+			tmpQuests = tmpQuests.Where(inItem => {
 				return tmpSeries.IsQuestAvailable(inItem);
 			}).ToList();
 			return tmpQuests;

@@ -193,7 +193,7 @@ namespace DataAccess.Engine
             }
             if (tmpProp.PropertyType.BaseType == typeof(Enum))
             {
-                return tmpProp.GetValue(inData, null) as int?;
+                return (int)tmpProp.GetValue(inData, null);
             }
 
 
