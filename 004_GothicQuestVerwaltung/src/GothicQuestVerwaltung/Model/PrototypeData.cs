@@ -1,4 +1,4 @@
-using DaedalusParser;
+using static DaedalusParser;
 using GothicQuestVerwaltung.Helper;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,3 @@
-using DaedalusCompiler;
-
 namespace GothicQuestVerwaltung.Model.Runtime
 {
     public class GothicExe

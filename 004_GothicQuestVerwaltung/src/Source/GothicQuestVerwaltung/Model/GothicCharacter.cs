@@ -1,7 +1,5 @@
 using DataAccess;
 
-using DaedalusCompiler;
-
 namespace GothicQuestVerwaltung.Model
 {
 	[DataClass("GothicCharacter")]
