@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using DataAccess;
 using DataAccess.Engine;
+using GothicQuestVerwaltung.Model;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -24,7 +25,7 @@ namespace Tests
     {
         public static string UseXmlDatabase()
         {
-            var tmpPath = Path.Combine(Path.GetTempPath(), "gqv-tests", Guid.NewGuid().ToString());
+            var tmpPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "gqv-tests", Guid.NewGuid().ToString())).FullName;
             StaticEngineAccess.Get().Engine = new XmlFileStorage { DirectoryPath = Path.Combine(tmpPath, "DB") };
             return tmpPath;
         }
@@ -45,6 +46,25 @@ namespace Tests
 
             tmpDeleted.Delete();
             Assert.Equal(new[] { "a", "b" }, new DataCollection<TestItem>().Select(inItem => inItem.Name).OrderBy(inItem => inItem));
+        }
+
+        [Fact]
+        public void SQLLiteDbEngine_SavesLoadsWithWhereUpdatesAndDeletes()
+        {
+            StaticEngineAccess.Get().Engine = new SQLLiteDbEngine(Path.Combine(UseXmlDatabase(), "test"));
+            new TestItem { Name = "a", Number = 1 }.Save();
+            new TestItem { Name = "b", Number = 2 }.Save();
+
+            var tmpCollection = new DataCollection<TestItem>();
+            tmpCollection.Where(inItem => inItem.Name == "b" || inItem.Number == 1);
+            Assert.Equal(2, tmpCollection.Count);
+            var tmpItem = tmpCollection.Single(inItem => inItem.Name == "b");
+            tmpItem.Number = 5;
+            tmpItem.Save();
+            tmpCollection.Single(inItem => inItem.Name == "a").Delete();
+
+            var tmpLoaded = Assert.Single(new DataCollection<TestItem>());
+            Assert.Equal(new object[] { tmpItem.Id, "b", 5 }, new object[] { tmpLoaded.Id, tmpLoaded.Name, tmpLoaded.Number });
         }
 
         [Fact]

@@ -23,7 +23,7 @@ namespace GothicQuestVerwaltung.Helper
             tmpRet.CharacterId = ParseTreeHelper.GetName(tmpInstance);
             tmpRet.Name = tryGet(tmpInstancePublicFields, "name")?.ToString().Trim(new char[] { '"' });
             tmpRet.InstanceName = tryGet(tmpInstancePublicFields, "npctype")?.ToString();
-            tmpRet.InstanceName = tryGet(tmpInstancePublicFields, "guild")?.ToString();
+            tmpRet.Guild = tryGet(tmpInstancePublicFields, "guild")?.ToString();
             tmpRet.Level = int.Parse( tryGet(tmpInstancePublicFields, "level")?.ToString()?? "0" ) ;
             tmpRet.CharacterNumber = tryGet(tmpInstancePublicFields, "id")?.ToString() ?? "0";
             tmpRet.FileName = System.IO.Path.GetFileName(inPath);

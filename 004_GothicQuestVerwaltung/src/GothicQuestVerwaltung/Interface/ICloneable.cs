@@ -6,4 +6,8 @@ namespace GothicQuestVerwaltung.Interface
     {
         T Clone();
     }
+
+    public interface IGenericClonable
+    {
+    }
 }

@@ -1,7 +1,6 @@
 using System;
 using Antlr4.Runtime;
 using CoRGEngine.Data;
-using CoRGEngine.Data.Filter;
 namespace GothicQuestVerwaltung.Model
 
 {

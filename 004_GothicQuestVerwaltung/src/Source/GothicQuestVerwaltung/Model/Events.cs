@@ -25,5 +25,17 @@ namespace GothicQuestVerwaltung.Model
 				this.ItemUpdated.Invoke(inItem);
 			}
 		}
+
+		public delegate void HelpChangedEventHandler(bool inVisibility);
+
+		public event HelpChangedEventHandler HelpChangedEvent;
+
+		public void HelpChanged(bool inVisibility)
+		{
+			if (this.HelpChangedEvent != null)
+			{
+				this.HelpChangedEvent.Invoke(inVisibility);
+			}
+		}
 	}
 }

@@ -1,8 +1,9 @@
+using System.Collections;
 using System.Collections.Generic;
 
 namespace GothicQuestVerwaltung.Model
 {
-	public class FunctionParameterSettings
+	public class FunctionParameterSettings : IEnumerable
 	{
 		Dictionary<string, Dictionary<string, object>> _namedParamList = new Dictionary<string, Dictionary<string, object>>();
 		Dictionary<string, string> _typeDict = new Dictionary<string, string>();
@@ -41,6 +42,11 @@ namespace GothicQuestVerwaltung.Model
 
 				return this[inIndex];
 			}
+		}
+
+		IEnumerator IEnumerable.GetEnumerator()
+		{
+			return this._namedParamList.GetEnumerator();
 		}
 	}
 }
