@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 using DataAccess;
 
+using GothicQuestVerwaltung.Interface;
 using GothicQuestVerwaltung.Model;
 
 namespace GothicQuestVerwaltung
@@ -35,6 +37,28 @@ namespace GothicQuestVerwaltung
         [DataField]
         public bool Autoload { get; set; }
 
-        public List<ValidatorSettings> ValidationList { get; } = new List<ValidatorSettings>();
+        /// <summary>
+        /// A setting for each validator of the program: the stored one, else a new one that is switched off
+        /// </summary>
+        public List<ValidatorSettings> ValidationList
+        {
+            get
+            {
+                var tmpStored = new DataCollection<ValidatorSettings>().ToList();
+                Type[] tmpTypes;
+                try
+                {
+                    tmpTypes = typeof(Settings).Assembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException inException)
+                {
+                    tmpTypes = inException.Types;
+                }
+
+                return tmpTypes.Where(inType => inType != null && !inType.IsAbstract && inType.GetInterfaces().Contains(typeof(IValidateData)))
+                    .Select(inType => tmpStored.FirstOrDefault(inItem => inItem.ClassName == inType.FullName) ?? new ValidatorSettings { ClassName = inType.FullName })
+                    .ToList();
+            }
+        }
     }
 }
