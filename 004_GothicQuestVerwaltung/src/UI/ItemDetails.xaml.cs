@@ -107,6 +107,21 @@ namespace GothicQuestVerwaltung.UI
             {
                 return;
             }
+
+            _item.Id = TbxId.Text;
+            _item.Name = TbxName.Text;
+            _item.Value = TbxValue.Text;
+            _item.Description = TbxDescription.Text;
+            _item.Mainflag = CbxMainflag.SelectedValue?.ToString();
+            _item.Flags = TbxFlags.Text;
+            _item.Visual = TbxVisual.Text;
+            _item.Material = CbxMaterial.Text;
+            _item.ScemeName = TbxScemeName.Text;
+            _item.Wear = TbxWear.Text;
+            _item.Effect = TbxEffect.Text;
+            _item.Inv_rotx = TbxInv_rotx.Text;
+            _item.Inv_roty = TbxInv_roty.Text;
+            _item.Inv_rotz = TbxInv_rotz.Text;
         }
     }
 }

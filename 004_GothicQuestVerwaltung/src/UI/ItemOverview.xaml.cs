@@ -25,6 +25,8 @@ namespace GothicQuestVerwaltung.UI
         {
             RuntimeData = inData;
             InitializeComponent();
+            RuntimeData.Event.ItemUpdated += ItemUpdated;
+            Closed += (sender, e) => RuntimeData.Event.ItemUpdated -= ItemUpdated;
             Task.Run(() =>
             {
 
@@ -90,6 +92,19 @@ namespace GothicQuestVerwaltung.UI
         private void txtFilter_TextChanged(object sender, TextChangedEventArgs e)
         {
             CollectionViewSource.GetDefaultView(ItemList.ItemsSource).Refresh();
+        }
+
+        private void ItemUpdated(GothicItem inItem)
+        {
+            if (ItemList.ItemsSource != null)
+            {
+                CollectionViewSource.GetDefaultView(ItemList.ItemsSource).Refresh();
+            }
+            if (CurrentlySelected != null && RuntimeData.Items.TryGetValue(CurrentlySelected.Id, out var tmpItem))
+            {
+                CurrentlySelected = tmpItem;
+                Details.CurrentItem = CurrentlySelected;
+            }
         }
 
         private void OpenItemForEditEvent(object sender, MouseButtonEventArgs e)

@@ -13,7 +13,7 @@ namespace GothicQuestVerwaltung.Model
 	{
 		public ConcurrentDictionary<string, GothicCharacter> NPCs { get; } = new ConcurrentDictionary<string, GothicCharacter>();
 
-		public ConcurrentDictionary<string, GothicItem> Items { get; } = new ConcurrentDictionary<string, GothicItem>();
+		public ConcurrentDictionary<string, GothicItem> Items { get; } = new ConcurrentDictionary<string, GothicItem>(StringComparer.OrdinalIgnoreCase);
 
 		public ConcurrentDictionary<string, FunctionDefContext> Functions { get; } = new ConcurrentDictionary<string, FunctionDefContext>(StringComparer.OrdinalIgnoreCase);
 

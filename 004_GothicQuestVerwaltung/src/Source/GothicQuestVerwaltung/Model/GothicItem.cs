@@ -126,7 +126,7 @@ namespace GothicQuestVerwaltung.Model
 		{
 			Definition tmpDef = this.Data.GetOrCreateFromDictStruct<Definition>(inKey.ToLower());
 
-			if (!string.IsNullOrEmpty(inValue))
+			if (tmpDef == null && !string.IsNullOrEmpty(inValue))
 			{
 				tmpDef = new Definition("", inType);
 				this.Data.Add(inKey.ToLower(), tmpDef);
