@@ -53,12 +53,16 @@ namespace Tests
         {
             StaticEngineAccess.Get().Engine = new SQLLiteDbEngine(Path.Combine(UseXmlDatabase(), "test"));
             new TestItem { Name = "a", Number = 1 }.Save();
-            new TestItem { Name = "b", Number = 2 }.Save();
+            var tmpNew = new TestItem { Name = "b", Number = 2 };
+            tmpNew.Save();
+            tmpNew.Number = 4;
+            tmpNew.Save();
 
             var tmpCollection = new DataCollection<TestItem>();
             tmpCollection.Where(inItem => inItem.Name == "b" || inItem.Number == 1);
             Assert.Equal(2, tmpCollection.Count);
             var tmpItem = tmpCollection.Single(inItem => inItem.Name == "b");
+            Assert.Equal(4, tmpItem.Number);
             tmpItem.Number = 5;
             tmpItem.Save();
             tmpCollection.Single(inItem => inItem.Name == "a").Delete();

@@ -1,5 +1,7 @@
 using System.Linq;
+using GothicQuestVerwaltung;
 using GothicQuestVerwaltung.Helper;
+using GothicQuestVerwaltung.Model;
 using Xunit;
 
 namespace Tests
@@ -15,6 +17,20 @@ namespace Tests
             var tmpDiego = tmpData.NPCs["VLK_1_DIEGO"];
             Assert.Equal(new object[] { "Diego", "VLK_1_Diego", "GIL_VLK", 12, "1" },
                 new object[] { tmpDiego.Name, tmpDiego.CharacterId, tmpDiego.Guild, tmpDiego.Level, tmpDiego.CharacterNumber });
+        }
+
+        [Fact]
+        public void LoadGothicData_WithoutGothicPathAnswersAndLoadsNoNpc()
+        {
+            DataAccessTests.UseXmlDatabase();
+            Settings.Instance().GothicPath = "";
+            var tmpData = new RuntimeData();
+            var tmpAnswered = false;
+
+            LoadGothicDataHelper.LoadGothicData(tmpData, (inSender, inArgs) => tmpAnswered = true);
+
+            Assert.True(tmpAnswered);
+            Assert.Empty(tmpData.NPCs);
         }
 
         [Fact]

@@ -32,7 +32,7 @@ namespace GothicQuestVerwaltung
         public string GothicPath { get; set; }
 
         [DataField]
-        public string SpeechExportPath { get; set; }
+        public string SpeechExportPath { get; set; } = System.IO.Path.GetTempPath();
 
         [DataField]
         public bool Autoload { get; set; }

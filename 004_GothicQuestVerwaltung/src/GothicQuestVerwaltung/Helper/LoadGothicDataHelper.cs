@@ -17,7 +17,10 @@ namespace GothicQuestVerwaltung.Helper
             var tmpRootPath = Settings.Instance().GothicPath;
 
             if (string.IsNullOrWhiteSpace(tmpRootPath))
+            {
+                inResponse(null, null);
                 return;
+            }
             var tmpMax = 51;
             var tmpCurrent = 0.0m;
             Task.Run(

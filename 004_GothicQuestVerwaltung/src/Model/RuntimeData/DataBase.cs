@@ -133,6 +133,7 @@ namespace GothicQuestVerwaltung.Model
 				sqLitCommand.Parameters.AddRange(tmpParams.ToArray());
 
 				sqLitCommand.ExecuteNonQuery();
+				inObject.IsNewObject = false;
 			}
 		}
 

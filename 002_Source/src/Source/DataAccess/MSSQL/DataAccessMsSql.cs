@@ -75,6 +75,7 @@ namespace DataAccess.MSSQL
         AppendPrimaryKeyWhere(tmpQuery, tmpParameters, inObject);
       }
       ExecuteQuery(tmpQuery, tmpParameters);
+      inObject.IsNewObject = false;
     }
 
     private void AppendPrimaryKeyWhere(StringBuilder tmpQuery, List<SqlParameter> tmpParameters, DataObject inObject)
