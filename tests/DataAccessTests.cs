@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DataAccess;
@@ -19,6 +20,12 @@ namespace Tests
         public string Name { get; set; }
         [DataField]
         public int Number { get; set; }
+        [DataField]
+        public int? Rank { get; set; }
+        [DataField]
+        public DateTime Changed { get; set; }
+        [DataField]
+        public bool Done { get; set; }
     }
 
     public class DataAccessTests
@@ -36,13 +43,20 @@ namespace Tests
             UseXmlDatabase();
             new TestItem { Name = "a", Number = 1 }.Save();
             new TestItem { Name = "b", Number = 2 }.Save();
-            var tmpDeleted = new TestItem { Name = "b", Number = 3 };
+            var tmpDeleted = new TestItem { Name = "b", Number = 10, Changed = new DateTime(2026, 12, 11, 10, 30, 0) };
             tmpDeleted.Save();
 
             var tmpCollection = new DataCollection<TestItem>();
             tmpCollection.Where(inItem => inItem.Name == "b");
             tmpCollection.AddOrderBy(inItem => inItem.Number, SortingOrder.Descending);
-            Assert.Equal(new[] { 3, 2 }, tmpCollection.Select(inItem => inItem.Number));
+            Assert.Equal(new[] { 10, 2 }, tmpCollection.Select(inItem => inItem.Number));
+            Assert.Equal(tmpDeleted.Changed, tmpCollection.First().Changed);
+            var tmpGreater = new DataCollection<TestItem>();
+            tmpGreater.Where(inItem => inItem.Number > 1 && !inItem.Done);
+            Assert.Equal(2, tmpGreater.Count);
+            var tmpEither = new DataCollection<TestItem>();
+            tmpEither.Where(inItem => inItem.Name == "a" || (inItem.Number == 10 && inItem.Name == "b"));
+            Assert.Equal(new[] { 1, 10 }, tmpEither.Select(inItem => inItem.Number).OrderBy(inItem => inItem));
 
             tmpDeleted.Delete();
             Assert.Equal(new[] { "a", "b" }, new DataCollection<TestItem>().Select(inItem => inItem.Name).OrderBy(inItem => inItem));
@@ -60,7 +74,8 @@ namespace Tests
 
             var tmpCollection = new DataCollection<TestItem>();
             tmpCollection.Where(inItem => inItem.Name == "b" || inItem.Number == 1);
-            Assert.Equal(2, tmpCollection.Count);
+            tmpCollection.AddOrderBy(inItem => inItem.Number, SortingOrder.Descending);
+            Assert.Equal(new[] { 4, 1 }, tmpCollection.Select(inItem => inItem.Number));
             var tmpItem = tmpCollection.Single(inItem => inItem.Name == "b");
             Assert.Equal(4, tmpItem.Number);
             tmpItem.Number = 5;
@@ -86,6 +101,24 @@ namespace Tests
             var tmpMixed = new ExpressionWhereClause();
             tmpMixed.Where<TestItem, bool>(inItem => inItem.Name == "a" && (inItem.Number == 1 || inItem.Number == 2));
             Assert.Equal("(Name='a' AND (Number=1 OR Number=2))", tmpMixed.GetSql());
+
+            var tmpDate = new DateTime(2026, 12, 11);
+            var tmpCompared = new ExpressionWhereClause();
+            tmpCompared.Where<TestItem, bool>(inItem => inItem.Number > 1 && inItem.Changed == tmpDate && inItem.Done && !inItem.Done);
+            Assert.Equal("(Number>1 AND Changed='2026-12-11T00:00:00.000' AND Done=1 AND Done=0)", tmpCompared.GetSql());
+
+            string[] tmpNames = { "a", "b" };
+            var tmpContains = new ExpressionWhereClause();
+            tmpContains.Where<TestItem, bool>(inItem => tmpNames.Contains(inItem.Name) && new List<int> { 1, 2 }.Contains(inItem.Number));
+            Assert.Equal("(Name in ('a','b') AND Number in (1,2))", tmpContains.GetSql());
+        }
+
+        [Fact]
+        public void TypeHelper_SetsNullIntoNullableInt()
+        {
+            var tmpItem = new TestItem { Rank = 3 };
+            TypeHelper.SetValue(tmpItem, "Rank", null);
+            Assert.Null(tmpItem.Rank);
         }
     }
 }

@@ -86,11 +86,11 @@ namespace DataAccess.Engine
             {
                 if (tmpOrderBy.Order == SortingOrder.Ascending)
                 {
-                    tmpNodeList = tmpNodeList.OrderBy(inItem => inItem.ChildNodes.Cast<XmlNode>().FirstOrDefault(inNode => inNode.Name == tmpOrderBy.Name)?.FirstChild?.Value).ToList();
+                    tmpNodeList = tmpNodeList.OrderBy(inItem => GetSortValue(inObjectType, tmpOrderBy.Name, inItem.ChildNodes.Cast<XmlNode>().FirstOrDefault(inNode => inNode.Name == tmpOrderBy.Name)?.FirstChild?.Value)).ToList();
                 }
                 else
                 {
-                    tmpNodeList = tmpNodeList.OrderByDescending(inItem => inItem.ChildNodes.Cast<XmlNode>().FirstOrDefault(inNode => inNode.Name == tmpOrderBy.Name)?.FirstChild?.Value).ToList();
+                    tmpNodeList = tmpNodeList.OrderByDescending(inItem => GetSortValue(inObjectType, tmpOrderBy.Name, inItem.ChildNodes.Cast<XmlNode>().FirstOrDefault(inNode => inNode.Name == tmpOrderBy.Name)?.FirstChild?.Value)).ToList();
                 }
             }
             if (inQuery.OrderList.Count > 1)
@@ -200,6 +200,14 @@ namespace DataAccess.Engine
             return tmpProp.GetValue(inData, null);
         }
 
+        private object GetSortValue(Type inObjectType, string inPropertyName, string inValue)
+        {
+            var tmpObject = DataObjectHelper.CreateFromType(inObjectType);
+            var tmpProperty = inObjectType.GetProperty(inPropertyName);
+            SetValue(tmpObject, tmpProperty, inValue);
+            return tmpProperty.GetValue(tmpObject, null);
+        }
+
         private void SetValue(DataObject inData, PropertyInfo inPropertyInfo, object inValue)
         {
             var tmpValue = inValue;
@@ -236,9 +244,9 @@ namespace DataAccess.Engine
                 }
                 tmpValue = Guid.Parse(tmpString);
             }
-            else if (inPropertyInfo.PropertyType.BaseType == typeof(Enum))
+            else if ((Nullable.GetUnderlyingType(inPropertyInfo.PropertyType) ?? inPropertyInfo.PropertyType).BaseType == typeof(Enum))
             {
-                var enumType = inPropertyInfo.PropertyType;
+                var enumType = Nullable.GetUnderlyingType(inPropertyInfo.PropertyType) ?? inPropertyInfo.PropertyType;
                 var tmpString = inValue != null ? inValue.ToString() : null;
                 if (tmpString == null)
                 {
@@ -254,6 +262,10 @@ namespace DataAccess.Engine
                     tmpString = "0";
                 }
                 tmpValue = long.Parse(tmpString);
+            }
+            else if (inValue != null && inPropertyInfo.PropertyType != typeof(string))
+            {
+                tmpValue = Convert.ChangeType(inValue, Nullable.GetUnderlyingType(inPropertyInfo.PropertyType) ?? inPropertyInfo.PropertyType);
             }
 
             inPropertyInfo.SetValue(inData, tmpValue, null);

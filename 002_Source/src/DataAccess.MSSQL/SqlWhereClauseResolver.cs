@@ -6,6 +6,7 @@ using System.Reflection;
 using DataAccess;
 using System.Data;
 using System.Linq.Expressions;
+using System.Globalization;
 
 namespace DataAccess.MSSQL
 {
@@ -51,7 +52,7 @@ namespace DataAccess.MSSQL
                 }
                 else
                 {
-                    Builder.Append($"(" + string.Join(",", inList) + ")");
+                    Builder.Append($"(" + string.Join(",", inList.Select(inItem => Convert.ToString(inItem, CultureInfo.InvariantCulture))) + ")");
                 }
                 return;
             }
@@ -73,16 +74,32 @@ namespace DataAccess.MSSQL
                     }
                     Builder.Append("<>");
                     break;
-                default:
-                    Builder.Append("GG");
+                case ExpressionType.GreaterThan:
+                    Builder.Append(">");
                     break;
+                case ExpressionType.GreaterThanOrEqual:
+                    Builder.Append(">=");
+                    break;
+                case ExpressionType.LessThan:
+                    Builder.Append("<");
+                    break;
+                case ExpressionType.LessThanOrEqual:
+                    Builder.Append("<=");
+                    break;
+                default:
+                    throw new NotSupportedException("Operator nicht unterstützt " + inType);
             }
             if (inValue is string || inValue is Guid)
             {
                 Builder.Append("'" + inValue.ToString().Replace("'", "''") + "'");
                 return;
             }
-            Builder.Append(inValue);
+            if (inValue is DateTime)
+            {
+                Builder.Append("'" + ((DateTime)inValue).ToString("yyyy-MM-ddTHH:mm:ss.fff") + "'");
+                return;
+            }
+            Builder.Append(inValue is bool ? ((bool)inValue ? "1" : "0") : Convert.ToString(inValue, CultureInfo.InvariantCulture));
             #endregion
         }
 

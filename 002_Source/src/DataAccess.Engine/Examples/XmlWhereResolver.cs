@@ -23,7 +23,7 @@ namespace DataAccess.Engine.Examples
             {
                 PropertyName = attribute.ColumnName;
             }
-            Where.AddSubClause(PropertyName, inType, inValue);
+            (tmpWhereNode ?? Where).AddSubClause(PropertyName, inType, inValue);
         }
 
         public void ConnectionAdded(SubClauseConnection inConnection)
@@ -59,6 +59,12 @@ namespace DataAccess.Engine.Examples
             {
                 Parent = this.tmpWhereNode ?? Where
             };
+            if (tmpWhereNode.Parent.Comparison != null)
+            {
+                tmpWhereNode.Parent.SubList.Add(new NodeWhere() { Comparison = tmpWhereNode.Parent.Comparison, Value = tmpWhereNode.Parent.Value, PropertyName = tmpWhereNode.Parent.PropertyName });
+                tmpWhereNode.Parent.Comparison = null;
+            }
+            tmpWhereNode.Parent.SubList.Add(tmpWhereNode);
             this.tmpWhereNode = tmpWhereNode;
         }
         #endregion
@@ -99,6 +105,17 @@ namespace DataAccess.Engine.Examples
                         return inNode[PropertyName]?.FirstChild?.Value == Value?.ToString();
                     case ExpressionType.NotEqual:
                         return inNode[PropertyName]?.FirstChild?.Value != Value?.ToString();
+                    case ExpressionType.GreaterThan:
+                    case ExpressionType.GreaterThanOrEqual:
+                    case ExpressionType.LessThan:
+                    case ExpressionType.LessThanOrEqual:
+                        var tmpText = inNode[PropertyName]?.FirstChild?.Value;
+                        if (tmpText == null || Value == null)
+                        {
+                            return false;
+                        }
+                        var tmpCompare = System.Collections.Comparer.Default.Compare(Convert.ChangeType(tmpText, Value.GetType()), Value);
+                        return Comparison == ExpressionType.GreaterThan ? tmpCompare > 0 : Comparison == ExpressionType.GreaterThanOrEqual ? tmpCompare >= 0 : Comparison == ExpressionType.LessThan ? tmpCompare < 0 : tmpCompare <= 0;
                     default:
                         return false;
                 }

@@ -67,6 +67,10 @@ namespace GothicQuestVerwaltung.Model
 				}
 
 				query = "select * from [" + w.TableName + "] " + query;
+				if (inQuery.OrderList.Count > 0)
+				{
+					query += " Order by " + string.Join(", ", inQuery.OrderList.Select(inItem => "[" + inItem.Name + "]" + (inItem.Order == DataAccess.SortingOrder.Descending ? " DESC" : "")));
+				}
 				var sqLitCommand = new SQLiteCommand(query, connection);
 				sqLitCommand.Parameters.AddRange(tmpParams.ToArray());
 

@@ -45,7 +45,7 @@ namespace DataAccess
       object tmpValue = inValue;
       if(tmpPinfo.PropertyType == typeof(int) || tmpPinfo.PropertyType == typeof(int?))
       {
-        tmpValue = int.Parse(inValue?.ToString());
+        tmpValue = inValue == null ? null : (object)int.Parse(inValue.ToString());
       }
       else if (tmpPinfo.PropertyType == typeof(Guid))
       {

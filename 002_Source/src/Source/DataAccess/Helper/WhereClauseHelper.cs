@@ -35,6 +35,10 @@ namespace DataAccess
         inResolver.SubClauseEnd();
         return;
       }
+      if (inClause.BaseExpression is MemberExpression)
+        inClause.BaseExpression = Expression.Equal(inClause.BaseExpression, Expression.Constant(true));
+      else if (inClause.BaseExpression.NodeType == ExpressionType.Not && (inClause.BaseExpression as UnaryExpression).Operand is MemberExpression)
+        inClause.BaseExpression = Expression.Equal((inClause.BaseExpression as UnaryExpression).Operand, Expression.Constant(false));
       BinaryExpression tmp = inClause.BaseExpression as BinaryExpression;
       if (inClause.BaseExpression is MethodCallExpression)
       {
@@ -108,8 +112,8 @@ namespace DataAccess
 
     private static void ResolveContainsMethode(MethodCallExpression inItem, IWhereClauseResolver inResolver)
     {
-      Expression tmpLInked = inItem.Object;
-      Expression tmpKey = inItem.Arguments.FirstOrDefault();
+      Expression tmpLInked = inItem.Object ?? inItem.Arguments.First();
+      Expression tmpKey = inItem.Arguments.LastOrDefault();
       
       List<object> tmpInValues = null;
 
@@ -125,7 +129,7 @@ namespace DataAccess
         tmpInValues = new List<object>();
         foreach (ElementInit item in list.Initializers)
         {
-          tmpInValues.AddRange(item.Arguments.ToList().Select(inA => (inA as MethodCallExpression).Method.Invoke(null, new object[0])));
+          tmpInValues.AddRange(item.Arguments.ToList().Select(inA => GetValueForExpression(inA)));
         }
       }
       else if (tmpLInked is MemberExpression)

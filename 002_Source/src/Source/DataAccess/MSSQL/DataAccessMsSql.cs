@@ -165,7 +165,7 @@ namespace DataAccess.MSSQL
           }
 
           first = false; 
-          tmpQuery.Append("[" + item.Name + "] ");
+          tmpQuery.Append("[" + item.Name + "] " + (item.Order == SortingOrder.Descending ? "DESC " : ""));
         }
       }
       tmpConnect.Open();

@@ -71,7 +71,7 @@ namespace DataAccess
         }
         tmpWhere = DoWhere(inItem.Body as BinaryExpression);
       }
-      else if (inItem.Body is MethodCallExpression)
+      else if (inItem.Body is MethodCallExpression || inItem.Body is MemberExpression)
         tmpWhere = AddSubClause(inItem.Body);
       return tmpWhere;
     }
@@ -88,7 +88,7 @@ namespace DataAccess
         }
         tmpWhere = DoWhere(inItem.Body as BinaryExpression);
       }
-      else if (inItem.Body is MethodCallExpression)
+      else if (inItem.Body is MethodCallExpression || inItem.Body is MemberExpression)
         tmpWhere = AddSubClause(inItem.Body);
       else if (inItem.Body is UnaryExpression)
       {
@@ -128,10 +128,14 @@ namespace DataAccess
           {
             tmpWhere = DoWhere((inItem.Left as BinaryExpression));
           }
+          else
+            tmpWhere = AddSubClause(inItem.Left);
           if (inItem.Right is BinaryExpression)
           {
             tmpWhere = DoWhere((inItem.Right as BinaryExpression));
           }
+          else
+            tmpWhere = AddSubClause(inItem.Right);
           return tmpWhere;
         default:
           break;
