@@ -20,7 +20,7 @@ namespace Tests
         }
 
         [Fact]
-        public void LoadGothicData_WithoutGothicPathAnswersAndLoadsNoNpc()
+        public void LoadGothicData_WithoutReadableGothicPathAnswersAndLoadsNoNpc()
         {
             DataAccessTests.UseXmlDatabase();
             Settings.Instance().GothicPath = "";
@@ -31,6 +31,13 @@ namespace Tests
 
             Assert.True(tmpAnswered);
             Assert.Empty(tmpData.NPCs);
+
+            Settings.Instance().GothicPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid().ToString());
+            using (var tmpLoaded = new System.Threading.ManualResetEventSlim())
+            {
+                LoadGothicDataHelper.LoadGothicData(tmpData, (inSender, inArgs) => tmpLoaded.Set());
+                Assert.True(tmpLoaded.Wait(System.TimeSpan.FromSeconds(10)), "no answer after the Gothic path failed to load");
+            }
         }
 
         [Fact]
@@ -58,6 +65,9 @@ namespace Tests
 
             Assert.Contains("<tr><td>Held</td><td>Diego</td><td>dia_diego_hallo_15_00</td><td>Hallo Diego!</td><td class=\"done\"></td></tr>", tmpHtml);
             Assert.Contains("<tr><td>Diego</td><td>Held</td><td>dia_diego_hallo_11_01</td><td>Was willst du?</td><td class=\"open\"></td></tr>", tmpHtml);
+            Assert.Contains("<td>dia_diego_hallo_08_02</td><td>Lass ihn!</td>", tmpHtml);
+            Assert.Contains("<tr><td>Diego</td><td>Held</td><td>dia_diego_hallo_11_03</td><td>Geh!</td>", tmpHtml);
+            Assert.Contains("<td>dia_diego_hallo_11_04</td><td></td>", tmpHtml);
         }
     }
 }

@@ -68,6 +68,9 @@ func void DIA_Diego_Hallo_Info ()
 {
     AI_Output (other, self, ""DIA_Diego_Hallo_15_00""); //Hallo Diego!
     if (Npc_KnowsInfo (other, DIA_Diego_Hallo)) { AI_Output (self, other, ""DIA_Diego_Hallo_11_01""); }; //Was willst du?
+    AI_Output (VLK_2_Wolf, self, ""DIA_Diego_Hallo_08_02""); //Lass ihn!
+    AI_Output (Wolf, other, ""DIA_Diego_Hallo_11_03""); //Geh!
+    AI_Output (self, other, ""DIA_Diego_Hallo_11_04"");
 };
 ",
             ["Sound/Speech/DIA_DIEGO_HALLO_15_00.WAV"] = ""

@@ -91,7 +91,8 @@ namespace GothicQuestVerwaltung.UI
 
         private void txtFilter_TextChanged(object sender, TextChangedEventArgs e)
         {
-            CollectionViewSource.GetDefaultView(ItemList.ItemsSource).Refresh();
+            if (ItemList.ItemsSource != null)
+                CollectionViewSource.GetDefaultView(ItemList.ItemsSource).Refresh();
         }
 
         private void ItemUpdated(GothicItem inItem)

@@ -109,7 +109,9 @@ namespace GothicQuestVerwaltung.Helper
                 {
                     if (inRuntimeData.NPCs.TryGetValue(tmpExpressionResult?.ToUpper(), out var tmpNpc))
                     {
-                        tmpParameterList.Add(tmpExpressionResult, FunctionCaller.Create(tmpNpc._instance, inRuntimeData));
+                        var tmpNpcFields = FunctionCaller.Create(tmpNpc._instance, inRuntimeData);
+                        tmpParameterList.Add(tmpExpressionResult, tmpNpcFields);
+                        tmpOutParameters.Add(tmpNpcFields);
                     }
                     else
                     {

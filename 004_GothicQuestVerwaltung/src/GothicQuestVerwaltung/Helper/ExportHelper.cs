@@ -39,13 +39,13 @@ namespace GothicQuestVerwaltung.Helper
                             var tmpState = inRuntimeData.FileList.ContainsKey(tmpFunctionName + ".wav");
                             tmpSB.Append("<tr>");
                             tmpSB.Append("<td>");
-                            if (!tmpElement.From.ContainsKey(PrototypeData.NPCHuman))
+                            if (!(tmpElement.From?.ContainsKey(PrototypeData.NPCHuman) ?? !tmpElement.To.ContainsKey(PrototypeData.NPCHuman)))
                                 tmpSB.Append("Held");
                             else
                                 tmpSB.Append(inChar.Name);
                             tmpSB.Append("</td>");
                             tmpSB.Append("<td>");
-                            if (tmpElement.From.ContainsKey(PrototypeData.NPCHuman))
+                            if (tmpElement.From?.ContainsKey(PrototypeData.NPCHuman) ?? !tmpElement.To.ContainsKey(PrototypeData.NPCHuman))
                                 tmpSB.Append("Held");
                             else
                                 tmpSB.Append(inChar.Name);
@@ -56,7 +56,7 @@ namespace GothicQuestVerwaltung.Helper
                             tmpSB.Append("<td>");
                             var tmpLine = tmpContent.FirstOrDefault(inItem => inItem.Contains(tmpElement.FunctionName));
                             if (!string.IsNullOrWhiteSpace(tmpLine))
-                                tmpLine = tmpLine.Substring(tmpLine.IndexOf("//")).TrimStart('/');
+                                tmpLine = tmpLine.IndexOf("//") < 0 ? "" : tmpLine.Substring(tmpLine.IndexOf("//")).TrimStart('/');
                             tmpSB.Append(tmpLine);
                             tmpSB.Append("</td>");
                             tmpSB.Append("<td class=\"" + (tmpState ? "done" : "open") + "\">");

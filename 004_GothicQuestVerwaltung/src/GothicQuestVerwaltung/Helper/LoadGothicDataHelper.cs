@@ -43,6 +43,7 @@ namespace GothicQuestVerwaltung.Helper
                     catch (Exception inException)
                     {
                         new LogEntry("Fehler beim  Laden: " + inException.Message).Save();
+                        inResponse(null, null);
                         return;
                     }
 

@@ -94,15 +94,17 @@ namespace GothicQuestVerwaltung.UI.Parts
 				folderDialog.SelectedPath = Path;
 				if (folderDialog.ShowDialog() == WinForms.DialogResult.OK)
 				{
-					Path = folderDialog.SelectedPath;
+					PathText.Text = folderDialog.SelectedPath;
+					PathUpdated();
 				}
 			}
 			else
 			{
-				var fileDialog = new WinForms.OpenFileDialog() { FileName = Path, Filter = Extensions, InitialDirectory = System.IO.Path.GetDirectoryName(Path) };
+				var fileDialog = new WinForms.OpenFileDialog() { FileName = Path, Filter = Extensions, InitialDirectory = string.IsNullOrEmpty(Path) ? "" : System.IO.Path.GetDirectoryName(Path) };
 				if (fileDialog.ShowDialog() == WinForms.DialogResult.OK)
 				{
-					Path = fileDialog.FileName;
+					PathText.Text = fileDialog.FileName;
+					PathUpdated();
 				}
 			}
 		}
@@ -135,7 +137,8 @@ namespace GothicQuestVerwaltung.UI.Parts
 				{
 					if (Directory.Exists(file))
 					{
-						Path = file;
+						PathText.Text = file;
+						PathUpdated();
 						e.Handled = true;
 					}
 				}
@@ -143,7 +146,8 @@ namespace GothicQuestVerwaltung.UI.Parts
 				{
 					if (File.Exists(file))
 					{
-						Path = file;
+						PathText.Text = file;
+						PathUpdated();
 						e.Handled = true;
 					}
 				}
