@@ -37,15 +37,16 @@ namespace GothicQuestVerwaltung.Helper
                             var tmpFunctionName = tmpElement.FunctionName?.Trim('"').ToLower();
 
                             var tmpState = inRuntimeData.FileList.ContainsKey(tmpFunctionName + ".wav");
+                            var tmpNpcSpeaks = tmpElement.From?.ContainsKey(PrototypeData.NPCHuman) ?? !tmpElement.To.ContainsKey(PrototypeData.NPCHuman);
                             tmpSB.Append("<tr>");
                             tmpSB.Append("<td>");
-                            if (!(tmpElement.From?.ContainsKey(PrototypeData.NPCHuman) ?? !tmpElement.To.ContainsKey(PrototypeData.NPCHuman)))
+                            if (!tmpNpcSpeaks)
                                 tmpSB.Append("Held");
                             else
                                 tmpSB.Append(inChar.Name);
                             tmpSB.Append("</td>");
                             tmpSB.Append("<td>");
-                            if (tmpElement.From?.ContainsKey(PrototypeData.NPCHuman) ?? !tmpElement.To.ContainsKey(PrototypeData.NPCHuman))
+                            if (tmpNpcSpeaks)
                                 tmpSB.Append("Held");
                             else
                                 tmpSB.Append(inChar.Name);
