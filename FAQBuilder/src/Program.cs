@@ -62,7 +62,7 @@ namespace FAQBuilder
             HtmlDocument tmpDoc = new HtmlDocument();
             tmpDoc.LoadHtml(tmpFileContent);
 
-            foreach (HtmlNode tmpChildNode in ExtreactTextCards(tmpDoc.DocumentNode.ChildNodes))
+            foreach (HtmlNode tmpChildNode in ExtractTextCards(tmpDoc.DocumentNode.ChildNodes))
             {
                 SearchContainer tmpDataStore = new SearchContainer();
                 tmpDataStore.Href = inFileName + "#" + tmpChildNode.GetAttributeValue("data-ancor", "");
@@ -103,7 +103,7 @@ namespace FAQBuilder
             return tmpStrB.ToString();
         }
 
-        private static IEnumerable<HtmlNode> ExtreactTextCards(HtmlNodeCollection tmpHtml)
+        private static IEnumerable<HtmlNode> ExtractTextCards(HtmlNodeCollection tmpHtml)
         {
             foreach (HtmlNode tmpNode in tmpHtml)
             {
@@ -117,7 +117,7 @@ namespace FAQBuilder
                         }
                     }
                 }
-                foreach (HtmlNode tmpChildNode in ExtreactTextCards(tmpNode.ChildNodes))
+                foreach (HtmlNode tmpChildNode in ExtractTextCards(tmpNode.ChildNodes))
                 {
                     yield return tmpChildNode;
                 }

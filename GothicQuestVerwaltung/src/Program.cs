@@ -32,7 +32,7 @@ namespace GothicQuestVerwaltung
 
             DataAccess.StaticEngineAccess.Get().Engine = xmlFileStorage;
 
-            Application.ThreadException += new ThreadExceptionEventHandler(Form1_UIThreadException);
+            Application.ThreadException += new ThreadExceptionEventHandler(Application_ThreadException);
             Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
 
@@ -46,7 +46,7 @@ namespace GothicQuestVerwaltung
             overview.ShowDialog();
         }
 
-        static void Form1_UIThreadException(object sender, ThreadExceptionEventArgs e)
+        static void Application_ThreadException(object sender, ThreadExceptionEventArgs e)
         {
             new LogEntry("Fehler im UI Thread "+e.Exception.Message).Save();
         }        

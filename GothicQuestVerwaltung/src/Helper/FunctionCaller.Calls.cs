@@ -32,7 +32,7 @@ namespace GothicQuestVerwaltung.Helper
             Dictionary<string, Dictionary<string, object>> tmpParameterList = new Dictionary<string, Dictionary<string, object>>();
             Dictionary<string, string> tmpTypes = new Dictionary<string, string>();
             //parameterlist auslesen
-            ParameterListContext tmpParameterListContext = DeadalusParserHelper.ParameterList(inFunction);
+            ParameterListContext tmpParameterListContext = DaedalusParserHelper.ParameterList(inFunction);
             var i = 0;
             //parameterwerte zuweisen
             foreach (var item in tmpParameterListContext.parameterDecl())
@@ -57,7 +57,7 @@ namespace GothicQuestVerwaltung.Helper
 
             }
 
-            var tmpStatementBlock = DeadalusParserHelper.StatementBlock(inFunction);
+            var tmpStatementBlock = DaedalusParserHelper.StatementBlock(inFunction);
             var tmpReturnValue = inFunction.typeReference();
 
 
@@ -66,7 +66,7 @@ namespace GothicQuestVerwaltung.Helper
             return RunCodeBlock(tmpStatementBlock, inRuntimeData, tmpParameterList, tmpTypes , inAdditionalParams);
         }
 
-        private static object GetActialValueForExpression(Dictionary<string, Dictionary<string, object>> inVarDictionary , ExpressionContext tmpExpr)
+        private static object GetActualValueForExpression(Dictionary<string, Dictionary<string, object>> inVarDictionary , ExpressionContext tmpExpr)
         {
             object tmpRetVal;
 

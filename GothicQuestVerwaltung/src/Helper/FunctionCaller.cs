@@ -15,7 +15,7 @@ namespace GothicQuestVerwaltung.Helper
                 var tmpReturn = tmpStatement.returnStatement();
                 if (tmpReturn != null)
                 {
-                    return tmpReturn.expressionBlock() == null ? null : GetActialValueForExpression(inVarDictionary, tmpReturn.expressionBlock().expression());
+                    return tmpReturn.expressionBlock() == null ? null : GetActualValueForExpression(inVarDictionary, tmpReturn.expressionBlock().expression());
                 }
 
                 var tmpAssignment = tmpStatement.assignment();
@@ -41,7 +41,7 @@ namespace GothicQuestVerwaltung.Helper
         // "name" and "text[0]" are fields of self, "x.y" is field y of variable x, a variable's own value stands under ""
         private static void Assign(Dictionary<string, Dictionary<string, object>> inVarDictionary, string inLeftSide, ExpressionContext inExpression)
         {
-            var tmpValue = GetActialValueForExpression(inVarDictionary, inExpression);
+            var tmpValue = GetActualValueForExpression(inVarDictionary, inExpression);
             var tmpDefinition = (tmpValue as Definition)?.Clone() ?? new Definition(tmpValue?.ToString(), GetDefinitionType(inExpression));
 
             string tmpVariable = Self;

@@ -45,7 +45,7 @@ namespace GothicQuestVerwaltung.Helper
                 {
                     if ( inData.Functions.TryGetValue(tmpKey, out var tmpFunc  ))
                     {
-                        if (tmpFunc.IsDialog())
+                        if (tmpFunc.IsDayRoutine())
                         {
                             tmpFunc.CallFunction(inData, new FunctionBaseData(FunctionCaller.Self), new FunctionParameterSettings() { { FunctionCaller.Self, tmpList } });
                             if (tmpList.ContainsKey(FrameworkFunctionDefintions.DailyRoutineFixString))

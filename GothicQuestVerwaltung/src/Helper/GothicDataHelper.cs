@@ -16,7 +16,7 @@ namespace GothicQuestVerwaltung.Helper
 
 
 
-        public static GothicCharacter GetGothiChar(this InstanceDefContext tmpInstance , string inPath, RuntimeData inData)
+        public static GothicCharacter GetGothicChar(this InstanceDefContext tmpInstance , string inPath, RuntimeData inData)
         {
             var tmpInstancePublicFields = FunctionCaller.Create(tmpInstance, inData);
             GothicCharacter tmpRet = new GothicCharacter();
@@ -120,7 +120,7 @@ namespace GothicQuestVerwaltung.Helper
 
 
 
-        public static IEnumerable<DaedalusFileContext> LoadDeadalusFile ( string inPath )
+        public static IEnumerable<DaedalusFileContext> LoadDaedalusFile ( string inPath )
         {
 
             var tmpFile = FileHelper.LoadTextFile(inPath);

@@ -31,11 +31,11 @@ namespace GothicQuestVerwaltung.Helper
                     new LogEntry("Laden der Dateien angefangen").Save();
                     try
                     {
-                        foreach (var tmpList in ReturnDeadalusFiles(FileHelper.GetAllRelativeFilePaths(tmpRootPath), inDataContainer).Split(100))
+                        foreach (var tmpList in ReturnDaedalusFiles(FileHelper.GetAllRelativeFilePaths(tmpRootPath), inDataContainer).Split(100))
                         {
                             tmpMax++;
                             foreach (var tmpItem in tmpList)
-                                new LoadDeadalusFile(inDataContainer, tmpItem).Run();
+                                new LoadDaedalusFile(inDataContainer, tmpItem).Run();
                             inDataContainer.Event.UpdatedProgressBar(PrototypeData.NPC, (int) ++tmpCurrent, tmpMax,
                                 "Dateien Analysieren");
                         }
@@ -63,7 +63,7 @@ namespace GothicQuestVerwaltung.Helper
 
                             if (tmpDefToken.IsInstanceNPC(inDataContainer))
                             {
-                                var tmpNewChar = tmpDefToken.GetGothiChar(Path.GetFileName(tmpKeyValue.Key), inDataContainer);
+                                var tmpNewChar = tmpDefToken.GetGothicChar(Path.GetFileName(tmpKeyValue.Key), inDataContainer);
                                 tmpNewChar._instance = tmpDefToken;
                                 inDataContainer.NPCs.TryAdd(tmpNewChar.CharacterId?.ToUpper(), tmpNewChar);
                             }
@@ -80,7 +80,7 @@ namespace GothicQuestVerwaltung.Helper
                     inResponse(null, null);
                 });
         }
-        private static IEnumerable<string> ReturnDeadalusFiles(IEnumerable<string> inFileList,
+        private static IEnumerable<string> ReturnDaedalusFiles(IEnumerable<string> inFileList,
             RuntimeData inDataContainer)
         {
             foreach (var tmpPath in inFileList.Distinct())

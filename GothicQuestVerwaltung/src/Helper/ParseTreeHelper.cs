@@ -67,7 +67,7 @@ namespace GothicQuestVerwaltung.Helper
             return true;
         }
 
-        public static bool IsDialog(this DaedalusParser.FunctionDefContext inTreeElement)
+        public static bool IsDayRoutine(this DaedalusParser.FunctionDefContext inTreeElement)
         {
             var tmtResult = FindTreeElements(inItem =>
             {

@@ -27,10 +27,10 @@ namespace GothicQuestVerwaltung.UI.Parts
 		{
 			InitializeComponent();
 			VisibleChanged(false);
-			Loaded += LoadedEvent;
+			Loaded += HelpControl_Loaded;
 		}
 
-		private void LoadedEvent(object sender, RoutedEventArgs e)
+		private void HelpControl_Loaded(object sender, RoutedEventArgs e)
 		{
 			var window = Window.GetWindow(this);
 			(window as IHasRuntimeData).RuntimeData.Event.HelpChangedEvent += VisibleChanged;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace GothicQuestVerwaltung
 {
-    class TImeInvested
+    class TimeInvested
     {
         public static List<Tuple<DateTime, float>> Time()
         {

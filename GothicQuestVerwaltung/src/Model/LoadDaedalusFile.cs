@@ -6,14 +6,14 @@ using System.Linq;
 
 namespace GothicQuestVerwaltung.Model
 {
-    public class LoadDeadalusFile
+    public class LoadDaedalusFile
     {
         private RuntimeData _data;
         private string _path;
 
         public Action<object, EventArgs> TaskFinishedEvent { get; set; }
 
-        public LoadDeadalusFile(RuntimeData inDataContainer, string inFilePath)
+        public LoadDaedalusFile(RuntimeData inDataContainer, string inFilePath)
         {
             _data = inDataContainer;
             _path = inFilePath;
@@ -21,7 +21,7 @@ namespace GothicQuestVerwaltung.Model
 
         public void Run()
         {
-            foreach (var tree in GothicDataHelper.LoadDeadalusFile(_path))
+            foreach (var tree in GothicDataHelper.LoadDaedalusFile(_path))
             {
                 // Get functions
                 foreach (var function in ParseTreeHelper.TryGetFunctions(tree))

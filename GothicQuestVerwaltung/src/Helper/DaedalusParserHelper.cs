@@ -2,7 +2,7 @@ using static DaedalusParser;
 
 namespace GothicQuestVerwaltung.Helper
 {
-    public static class DeadalusParserHelper
+    public static class DaedalusParserHelper
     {
         /// <summary>
         /// The parameters of a function; none where the function has no parameter list
