@@ -21,8 +21,8 @@ namespace GothicQuestVerwaltung
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             XmlFileStorage xmlFileStorage = new XmlFileStorage();
-            string baseDirectory = Assembly.GetEntryAssembly().Location;
-            string directoryPath = Path.Combine(Path.GetDirectoryName(baseDirectory), "DB");
+            string entryAssemblyPath = Assembly.GetEntryAssembly().Location;
+            string directoryPath = Path.Combine(Path.GetDirectoryName(entryAssemblyPath), "DB");
 
             if (!Directory.Exists(directoryPath))
             {

@@ -112,7 +112,7 @@ namespace DataAccess
 
     private static void ResolveContainsMethode(MethodCallExpression inItem, IWhereClauseResolver inResolver)
     {
-      Expression tmpLInked = inItem.Object ?? inItem.Arguments.First();
+      Expression tmpLinked = inItem.Object ?? inItem.Arguments.First();
       Expression tmpKey = inItem.Arguments.LastOrDefault();
       
       List<object> tmpInValues = null;
@@ -123,19 +123,19 @@ namespace DataAccess
       }
 
 
-      if (tmpLInked.NodeType == ExpressionType.ListInit)
+      if (tmpLinked.NodeType == ExpressionType.ListInit)
       {
-        ListInitExpression list = (ListInitExpression)tmpLInked;
+        ListInitExpression list = (ListInitExpression)tmpLinked;
         tmpInValues = new List<object>();
         foreach (ElementInit item in list.Initializers)
         {
           tmpInValues.AddRange(item.Arguments.ToList().Select(inA => GetValueForExpression(inA)));
         }
       }
-      else if (tmpLInked is MemberExpression)
+      else if (tmpLinked is MemberExpression)
       {
         tmpInValues = new List<object>();
-        MemberExpression MemberExpression = (MemberExpression)tmpLInked;
+        MemberExpression MemberExpression = (MemberExpression)tmpLinked;
         if (MemberExpression.Expression is ConstantExpression && MemberExpression.Member is FieldInfo)
         {
           object result = ((ConstantExpression)MemberExpression.Expression).Value;
@@ -152,10 +152,10 @@ namespace DataAccess
           }
         }
       }
-      else if (tmpLInked is MemberInitExpression)
+      else if (tmpLinked is MemberInitExpression)
       {
-        var tmpIitem = (tmpLInked as MemberInitExpression).NewExpression.Constructor.Invoke(new object[] {});
-        foreach (MemberBinding item in (tmpLInked as MemberInitExpression).Bindings)
+        var tmpItem = (tmpLinked as MemberInitExpression).NewExpression.Constructor.Invoke(new object[] {});
+        foreach (MemberBinding item in (tmpLinked as MemberInitExpression).Bindings)
         {
           object tmpValue;
           if ((item as MemberAssignment).Expression is ConstantExpression)
@@ -164,13 +164,13 @@ namespace DataAccess
           }
           else
           {
-            var tmpAssiment = (item as MemberAssignment).Expression as MemberExpression;
-            var result = ((tmpAssiment.Expression as ConstantExpression)).Value;
-            tmpValue = (tmpAssiment.Member as FieldInfo).GetValue(result);
+            var tmpAssignment = (item as MemberAssignment).Expression as MemberExpression;
+            var result = ((tmpAssignment.Expression as ConstantExpression)).Value;
+            tmpValue = (tmpAssignment.Member as FieldInfo).GetValue(result);
           }
-          tmpIitem.GetType().GetProperty(item.Member.Name).SetValue(tmpIitem, tmpValue);
+          tmpItem.GetType().GetProperty(item.Member.Name).SetValue(tmpItem, tmpValue);
         }
-        inResolver.AddResult(((MemberExpression)tmpKey).Member, ExpressionType.Equal, tmpIitem);
+        inResolver.AddResult(((MemberExpression)tmpKey).Member, ExpressionType.Equal, tmpItem);
         return;
       }
       inResolver.AddResult(((MemberExpression)tmpKey).Member, ExpressionType.Equal, tmpInValues);

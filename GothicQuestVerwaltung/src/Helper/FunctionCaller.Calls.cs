@@ -85,9 +85,9 @@ namespace GothicQuestVerwaltung.Helper
             return tmpRetVal;
         }
 
-        private static object FuncCallContextResolver(RuntimeData inRuntimeData , Dictionary<string, Dictionary<string, object>> tmpVarDictionary , Antlr4.Runtime.Tree.IParseTree tmpExpressionBLock, FunctionBaseData inFunctionBaseData)
+        private static object FuncCallContextResolver(RuntimeData inRuntimeData , Dictionary<string, Dictionary<string, object>> tmpVarDictionary , Antlr4.Runtime.Tree.IParseTree inExpressionBlock, FunctionBaseData inFunctionBaseData)
         {
-            FuncCallContext tmpBlock = (tmpExpressionBLock as FuncCallValueContext).funcCall();
+            FuncCallContext tmpBlock = (inExpressionBlock as FuncCallValueContext).funcCall();
             string tmpFuncName = tmpBlock.nameNode().GetText()?.ToUpper();
             FunctionParameterSettings tmpParameterList = new FunctionParameterSettings();
             List<object> tmpOutParameters = new List<object>();

@@ -49,34 +49,34 @@ namespace GothicQuestVerwaltung.Helper
         }
         public static bool IsInstanceDialog(this DaedalusParser.InstanceDefContext inTreeElement)
         {
-            var tmpResult2 = FindTreeElements(inItem =>
+            var tmpStatements = FindTreeElements(inItem =>
             {
                 switch (inItem)
                 {
-                    case DaedalusParser.FunctionDefContext tmpZ:
+                    case DaedalusParser.FunctionDefContext _:
                         return null;
-                    case DaedalusParser.StatementContext tmpE:
+                    case DaedalusParser.StatementContext _:
                         return true;
                     default: return false;
                 }
             }, inTreeElement).Cast<DaedalusParser.StatementContext>().ToList();
-            if (string.IsNullOrEmpty(tmpResult2.GetValueForContext("nr")))
+            if (string.IsNullOrEmpty(tmpStatements.GetValueForContext("nr")))
                 return false;
-            if (string.IsNullOrEmpty(tmpResult2.GetValueForContext("information")))
+            if (string.IsNullOrEmpty(tmpStatements.GetValueForContext("information")))
                 return false;
             return true;
         }
 
         public static bool IsDayRoutine(this DaedalusParser.FunctionDefContext inTreeElement)
         {
-            var tmtResult = FindTreeElements(inItem =>
+            var tmpStatements = FindTreeElements(inItem =>
             {
                 if (inItem is DaedalusParser.StatementContext tmpStatement)
                     return true;
                 return false;
                 
             }, inTreeElement).Cast<DaedalusParser.StatementContext>().ToList();
-            var tmpResult = tmtResult.All(inItem => inItem.GetName().StartsWith("TA_"));
+            var tmpResult = tmpStatements.All(inItem => inItem.GetName().StartsWith("TA_"));
             if (tmpResult)
                 return true;
 
@@ -134,9 +134,9 @@ namespace GothicQuestVerwaltung.Helper
                 {
                     switch (inItem)
                     {
-                        case DaedalusParser.FunctionDefContext tmpZ:
+                        case DaedalusParser.FunctionDefContext _:
                             return null;
-                        case DaedalusParser.StatementContext tmpE:
+                        case DaedalusParser.StatementContext _:
                             return true;
                         default: return false;
                     }
@@ -146,12 +146,12 @@ namespace GothicQuestVerwaltung.Helper
                     yield return tmpStatement;
             }
         }
-        public static IParseTree FindTreeElement(Func<IParseTree, IParseTree> inSerarcher,
+        public static IParseTree FindTreeElement(Func<IParseTree, IParseTree> inSearcher,
             IParseTree inParent)
         {
             if (inParent == null)
                 return inParent;
-            var tmpResult = inSerarcher(inParent);
+            var tmpResult = inSearcher(inParent);
 
             if (tmpResult != null)
                 return tmpResult;
@@ -159,18 +159,18 @@ namespace GothicQuestVerwaltung.Helper
             for (var tmpI = 0; tmpI < inParent.ChildCount; tmpI++)
             {
                 var tmpTree = inParent.GetChild(tmpI);
-                tmpResult = FindTreeElement(inSerarcher, tmpTree);
+                tmpResult = FindTreeElement(inSearcher, tmpTree);
                 if (tmpResult != null)
                     return tmpResult;
             }
             return null;
         }
-        public static IEnumerable<IParseTree> FindTreeElements(Func<IParseTree, bool?> inSerarcher,
+        public static IEnumerable<IParseTree> FindTreeElements(Func<IParseTree, bool?> inSearcher,
             IParseTree inParent)
         {
             if (inParent == null)
                 yield break;
-            var tmpResult = inSerarcher(inParent);
+            var tmpResult = inSearcher(inParent);
 
             if (tmpResult != null)
             {
@@ -180,9 +180,9 @@ namespace GothicQuestVerwaltung.Helper
                 for (var tmpI = 0; tmpI < inParent.ChildCount; tmpI++)
                 {
                     var tmpTree = inParent.GetChild(tmpI);
-                    var tmpR2esult = FindTreeElements(inSerarcher, tmpTree);
-                    if (tmpR2esult != null)
-                        foreach (var tmpParseTree in tmpR2esult)
+                    var tmpSubResults = FindTreeElements(inSearcher, tmpTree);
+                    if (tmpSubResults != null)
+                        foreach (var tmpParseTree in tmpSubResults)
                             yield return tmpParseTree;
                 }
             }

@@ -19,7 +19,7 @@ namespace GothicQuestVerwaltung.Model
 
         private Dictionary<string, string> _nameReference;
 
-        private List<PrototypeDefContext> _prototypDefinitionList = new List<PrototypeDefContext>();
+        private List<PrototypeDefContext> _prototypeDefinitionList = new List<PrototypeDefContext>();
 
         /// <summary>
         /// Adds a list of prototype definitions to check for
@@ -27,7 +27,7 @@ namespace GothicQuestVerwaltung.Model
         /// <param name="inDefinitionList">List of prototype definitions of different parse files</param>
         public void AddRange(List<PrototypeDefContext> inDefinitionList)
         {
-            _prototypDefinitionList.AddRange(inDefinitionList);
+            _prototypeDefinitionList.AddRange(inDefinitionList);
         }
 
         public string ResolvePrototype(string inName)
@@ -81,7 +81,7 @@ namespace GothicQuestVerwaltung.Model
         {
             _nameReference = new Dictionary<string, string>();
 
-            foreach (var prototype in _prototypDefinitionList)
+            foreach (var prototype in _prototypeDefinitionList)
             {
                 string name = prototype.nameNode().GetText()?.ToLower();
                 if (string.IsNullOrEmpty(name))

@@ -29,9 +29,9 @@ namespace GothicQuestVerwaltung.Model
 				var tmpParams = new List<SQLiteParameter>();
 				var query = PrimaryKeyWhere(inObject, tmpParams);
 				query = "delete from [" + inObject.TableName + "] WHERE " + query;
-				var sqLitCommand = new SQLiteCommand(query, connection);
-				sqLitCommand.Parameters.AddRange(tmpParams.ToArray());
-				sqLitCommand.ExecuteNonQuery();
+				var sqLiteCommand = new SQLiteCommand(query, connection);
+				sqLiteCommand.Parameters.AddRange(tmpParams.ToArray());
+				sqLiteCommand.ExecuteNonQuery();
 			}
 		}
 
@@ -50,8 +50,8 @@ namespace GothicQuestVerwaltung.Model
 
 		public List<DataAccess.DataObject> LoadList(Type inObjectType, DataAccess.SelectQuery inQuery)
 		{
-			var w = Activator.CreateInstance(inObjectType) as DataAccess.DataObject;
-			UpdateDBtableIfRequired(w);
+			var tmpObject = Activator.CreateInstance(inObjectType) as DataAccess.DataObject;
+			UpdateDBtableIfRequired(tmpObject);
 			using (var connection = GetConnection)
 			{
 				connection.Open();
@@ -66,15 +66,15 @@ namespace GothicQuestVerwaltung.Model
 					query = "";
 				}
 
-				query = "select * from [" + w.TableName + "] " + query;
+				query = "select * from [" + tmpObject.TableName + "] " + query;
 				if (inQuery.OrderList.Count > 0)
 				{
 					query += " Order by " + string.Join(", ", inQuery.OrderList.Select(inItem => "[" + inItem.Name + "]" + (inItem.Order == DataAccess.SortingOrder.Descending ? " DESC" : "")));
 				}
-				var sqLitCommand = new SQLiteCommand(query, connection);
-				sqLitCommand.Parameters.AddRange(tmpParams.ToArray());
+				var sqLiteCommand = new SQLiteCommand(query, connection);
+				sqLiteCommand.Parameters.AddRange(tmpParams.ToArray());
 
-				var reader = sqLitCommand.ExecuteReader();
+				var reader = sqLiteCommand.ExecuteReader();
 
 				var tmpList = new List<DataAccess.DataObject>();
 				while (reader.Read())
@@ -133,10 +133,10 @@ namespace GothicQuestVerwaltung.Model
 					query += " WHERE " + PrimaryKeyWhere(inObject, tmpParams);
 				}
 
-				var sqLitCommand = new SQLiteCommand(query, connection);
-				sqLitCommand.Parameters.AddRange(tmpParams.ToArray());
+				var sqLiteCommand = new SQLiteCommand(query, connection);
+				sqLiteCommand.Parameters.AddRange(tmpParams.ToArray());
 
-				sqLitCommand.ExecuteNonQuery();
+				sqLiteCommand.ExecuteNonQuery();
 				inObject.IsNewObject = false;
 			}
 		}

@@ -90,12 +90,12 @@ namespace GothicQuestVerwaltung.UI.Parts
 						{
 							if (pathKey != null)
 							{
-								string s = pathKey.GetValue(null).ToString().ToLower().Replace("\"", "");
-								if (!s.EndsWith(".exe"))
+								string browserPath = pathKey.GetValue(null).ToString().ToLower().Replace("\"", "");
+								if (!browserPath.EndsWith(".exe"))
 								{
-									s = s.Substring(0, s.LastIndexOf(".exe", StringComparison.Ordinal) + ".exe".Length);
+									browserPath = browserPath.Substring(0, browserPath.LastIndexOf(".exe", StringComparison.Ordinal) + ".exe".Length);
 								}
-								return s;
+								return browserPath;
 							}
 						}
 					}
