@@ -23,7 +23,6 @@ namespace FAQBuilder
             string tmpMasterContent = LoadFile(Path.Combine(tmpSourcePath, "Master.html"));
             string tmpHeaderContent = LoadFile(Path.Combine(tmpSourcePath, "Header.html"));
             string tmpFooterContent = LoadFile(Path.Combine(tmpSourcePath, "Footer.html"));
-            LoadFile(Path.Combine(tmpSourcePath, "Header.html"));
 
 
             List<SearchContainer> tmpDataList = new List<SearchContainer>();

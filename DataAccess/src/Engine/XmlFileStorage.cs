@@ -22,8 +22,7 @@ namespace DataAccess.Engine
 
         public void Delete(DataObject inObject)
         {
-            var tmpLock = GetLock(inObject.TableName);
-            lock (tmpLock)
+            lock (GetLock(inObject.TableName))
             {
                 var inFile = GetFileForTableName(inObject.TableName);
 
@@ -44,11 +43,9 @@ namespace DataAccess.Engine
             }
         }
 
-        [STAThread]
         private static object GetLock(string inFileName)
         {
-            var tmpLock = TableNameLock.GetOrAdd(inFileName, new object());
-            return tmpLock;
+            return TableNameLock.GetOrAdd(inFileName, new object());
         }
 
         public IWhereClauseResolver GetNewResolver()
@@ -112,8 +109,7 @@ namespace DataAccess.Engine
 
         public void Save(DataObject inObject)
         {
-            var tmpLock = GetLock(inObject.TableName);
-            lock (tmpLock)
+            lock (GetLock(inObject.TableName))
             {
                 var inFile = GetFileForTableName(inObject.TableName);
 

@@ -74,7 +74,7 @@ namespace DataAccess
           object tmpValue = (tmp.Right as ConstantExpression)?.Value;
           if (tmp.Right is MemberExpression)
           { 
-              tmpValue = GetValueForExpression(tmp.Right as MemberExpression);
+              tmpValue = GetValueForExpression(tmp.Right);
           }
           CreateResult(tmp.Left as MemberExpression, tmpValue, inClause.BaseExpression.NodeType, inResolver);
       }
@@ -83,7 +83,7 @@ namespace DataAccess
           object tmpValue = (tmp.Left as ConstantExpression)?.Value;
           if (tmp.Left is MemberExpression)
           {
-              tmpValue = GetValueForExpression(tmp.Left as MemberExpression);
+              tmpValue = GetValueForExpression(tmp.Left);
           }
           CreateResult(tmp.Right as MemberExpression, tmpValue, inClause.BaseExpression.NodeType, inResolver);
       }

@@ -58,7 +58,6 @@ namespace GothicQuestVerwaltung.Helper
             }
 
             var tmpStatementBlock = DaedalusParserHelper.StatementBlock(inFunction);
-            var tmpReturnValue = inFunction.typeReference();
 
 
 

@@ -10,7 +10,7 @@ namespace GothicQuestVerwaltung.Helper
 
         public static FullDayRoutine GetMainDayRoutine( this GothicCharacter inChar ,  RuntimeData inData)
         {
-            var tmpList = GothicQuestVerwaltung.Helper.FunctionCaller.Create(inChar._instance, inData);
+            var tmpList = FunctionCaller.Create(inChar._instance, inData);
 
             if (tmpList.TryGetValue("daily_routine", out var tmpFunctionName))
             {
@@ -34,7 +34,7 @@ namespace GothicQuestVerwaltung.Helper
 
         public static List< FullDayRoutine> GetAllDayRoutine(this GothicCharacter inChar, RuntimeData inData)
         {
-            var tmpList = GothicQuestVerwaltung.Helper.FunctionCaller.Create(inChar._instance, inData);
+            var tmpList = FunctionCaller.Create(inChar._instance, inData);
 
             var tmpFunctionNameEndsWith = "_" + inChar.CharacterNumber;
             List<FullDayRoutine> tmpRetList = new List<FullDayRoutine>();

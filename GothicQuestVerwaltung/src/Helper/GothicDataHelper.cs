@@ -43,7 +43,7 @@ namespace GothicQuestVerwaltung.Helper
             var tmpList = tmpInstance.GetAllInstancePublicFields().ToList();
             Quest tmpRet = new Quest();
 
-            tmpRet.CharacterId = ParseTreeHelper.GetValueForContext(tmpList, "npc")?.ToString();
+            tmpRet.CharacterId = ParseTreeHelper.GetValueForContext(tmpList, "npc");
             tmpRet.Id = ParseTreeHelper.GetName(tmpInstance);
 
 
@@ -54,16 +54,16 @@ namespace GothicQuestVerwaltung.Helper
 
             tmpRet.Dialog = new CoRGEngine.Data.Dialog();
             tmpRet.Dialog.ParentId = tmpRet.Id;
-            tmpRet.Dialog.Title = ParseTreeHelper.GetValueForContext(tmpList, "description")?.ToString();
+            tmpRet.Dialog.Title = ParseTreeHelper.GetValueForContext(tmpList, "description");
 
             //Requirements
             tmpRet.Requirements = new List<Requirement>();
-            tmpRet.Requirements.Add(new Requirement() { QuestId = tmpRet.Id, Name = ParseTreeHelper.GetValueForContext(tmpList, "condition")?.ToString() });
+            tmpRet.Requirements.Add(new Requirement() { QuestId = tmpRet.Id, Name = ParseTreeHelper.GetValueForContext(tmpList, "condition") });
 
 
             //Answers
             tmpRet.Answers = new List<Answer>();
-            tmpRet.Answers.Add(new Answer() { QuestId = tmpRet.Id, TextId = ParseTreeHelper.GetValueForContext(tmpList, "information")?.ToString()  });
+            tmpRet.Answers.Add(new Answer() { QuestId = tmpRet.Id, TextId = ParseTreeHelper.GetValueForContext(tmpList, "information")  });
 
 
 

@@ -14,7 +14,7 @@ namespace GothicQuestVerwaltung.Model
 		public SQLLiteDbEngine(string inDbName)
 		{
 			DbFileName = inDbName + ".sqlite";
-			if (!File.Exists(inDbName + ".sqlite"))
+			if (!File.Exists(DbFileName))
 			{
 				SQLiteConnection.CreateFile(DbFileName);
 			}

@@ -30,7 +30,7 @@ namespace GothicQuestVerwaltung.UI.Parts
 
 		public string Text
 		{
-			get => Title.Text?.ToString();
+			get => Title.Text;
 			set => Title.Text = value;
 		}
 		public string ButtonText
