@@ -63,9 +63,9 @@ namespace Tests
         }
 
         [Fact]
-        public void SQLLiteDbEngine_SavesLoadsWithWhereUpdatesAndDeletes()
+        public void SQLiteDbEngine_SavesLoadsWithWhereUpdatesAndDeletes()
         {
-            StaticEngineAccess.Get().Engine = new SQLLiteDbEngine(Path.Combine(UseXmlDatabase(), "test"));
+            StaticEngineAccess.Get().Engine = new SQLiteDbEngine(Path.Combine(UseXmlDatabase(), "test"));
             new TestItem { Name = "a", Number = 1 }.Save();
             var tmpNew = new TestItem { Name = "b", Number = 2 };
             tmpNew.Save();

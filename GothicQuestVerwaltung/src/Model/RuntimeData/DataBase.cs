@@ -7,11 +7,11 @@ using System.Collections.Generic;
 
 namespace GothicQuestVerwaltung.Model
 {
-	public class SQLLiteDbEngine : DataAccess.IDataAccessType
+	public class SQLiteDbEngine : DataAccess.IDataAccessType
 	{
 		string DbFileName;
 
-		public SQLLiteDbEngine(string inDbName)
+		public SQLiteDbEngine(string inDbName)
 		{
 			DbFileName = inDbName + ".sqlite";
 			if (!File.Exists(DbFileName))
