@@ -78,6 +78,10 @@ namespace Tests
             Assert.Equal(new[] { 4, 1 }, tmpCollection.Select(inItem => inItem.Number));
             var tmpItem = tmpCollection.Single(inItem => inItem.Name == "b");
             Assert.Equal(4, tmpItem.Number);
+            string[] tmpNames = { null, "b" };
+            var tmpContains = new DataCollection<TestItem>();
+            tmpContains.Where(inItem => tmpNames.Contains(inItem.Name));
+            Assert.Equal(tmpItem.Id, Assert.Single(tmpContains).Id);
             tmpItem.Number = 5;
             tmpItem.Save();
             tmpCollection.Single(inItem => inItem.Name == "a").Delete();

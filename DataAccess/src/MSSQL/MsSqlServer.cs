@@ -151,7 +151,7 @@ namespace DataAccess.MSSQL
         tmpQuery.Append(tmpJoinList.First().CreateInnerJoin(new List<string> { inQuery.TableName }));
       }
       if (!string.IsNullOrEmpty(customWhere))
-        tmpQuery.Append("WHERE " + customWhere);
+        tmpQuery.Append("WHERE " + customWhere + " ");
 
       if (inQuery.OrderList.Count > 0)
       {
@@ -168,12 +168,16 @@ namespace DataAccess.MSSQL
           tmpQuery.Append("[" + item.Name + "] " + (item.Order == SortingOrder.Descending ? "DESC " : ""));
         }
       }
-      tmpConnect.Open();
-      SqlCommand tmpComm = new SqlCommand(tmpQuery.ToString(), tmpConnect);
-      DataTable tmpDatatable = new DataTable();
-      tmpDatatable.Load(tmpComm.ExecuteReader());
-      tmpConnect.Close();
-      return tmpDatatable.Rows;
+      using (tmpConnect)
+      {
+        tmpConnect.Open();
+        SqlCommand tmpComm = new SqlCommand(tmpQuery.ToString(), tmpConnect);
+        DataTable tmpDatatable = new DataTable();
+        using (SqlDataReader tmpReader = tmpComm.ExecuteReader())
+          tmpDatatable.Load(tmpReader);
+        tmpConnect.Close();
+        return tmpDatatable.Rows;
+      }
     }
 
     private string GetCompareOperator(Comparison inCompare)

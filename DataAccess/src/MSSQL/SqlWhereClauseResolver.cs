@@ -46,7 +46,7 @@ namespace DataAccess.MSSQL
                     Builder.Append("()");
                     return;
                 }
-                if (new List<Type>() { typeof(string), typeof(Guid) }.Contains(inList.First().GetType()))
+                if (new List<Type>() { typeof(string), typeof(Guid) }.Contains(inList.FirstOrDefault(inItem => inItem != null)?.GetType()))
                 {
                     Builder.Append($"('" + string.Join("','", inList.Select(inItem => inItem?.ToString().Replace("'", "''"))) + "')");
                 }
