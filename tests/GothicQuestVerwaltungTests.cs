@@ -68,6 +68,7 @@ namespace Tests
             Assert.Contains("<td>dia_diego_hallo_08_02</td><td>Lass ihn!</td>", tmpHtml);
             Assert.Contains("<tr><td>Diego</td><td>Held</td><td>dia_diego_hallo_11_03</td><td>Geh!</td>", tmpHtml);
             Assert.Contains("<td>dia_diego_hallo_11_04</td><td></td>", tmpHtml);
+            Assert.EndsWith("</tr></table></body></html>", tmpHtml);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace GothicQuestVerwaltung.Helper
             var tmpSB = new StringBuilder();
             tmpSB.Append("<html>");
             tmpSB.Append(
-                "<head>\r\n<style>\r\n.done { background-color: green; }\r\n.open { background-color: red; }\r\n</style>\r\n</ head > ");
+                "<head>\r\n<style>\r\n.done { background-color: green; }\r\n.open { background-color: red; }\r\n</style>\r\n</head>");
             tmpSB.Append("<body><h1>Sprachfiles:</h1><br><table border='1' width='100%'>");
             tmpSB.Append(
                 "<tr><td bgcolor='green' align='center' width='200'><font color='#FFFFFF' size = '20'>Sprecher:</font></td><td bgcolor='green' align='center' width='200'><font color='#FFFFFF' size = '20'>Zuhörer:</font></td><td bgcolor='green' align='center' width='400'><font color='#FFFFFF' size = '20'>Dateiname:</font></td><td bgcolor='green' align='center'><font color='#FFFFFF' size = '20'>Text:</font></td><td bgcolor='green' align='center'><font color='#FFFFFF' size = '20'>Status:</font></td></tr>");
@@ -66,7 +66,7 @@ namespace GothicQuestVerwaltung.Helper
                         }
             }
 
-            tmpSB.Append("</html></body></table>");
+            tmpSB.Append("</table></body></html>");
             return tmpSB.ToString();
         }
 

@@ -8,6 +8,8 @@ namespace GothicQuestVerwaltung.UI
     /// </summary>
     public partial class EditItemUI : Window
     {
+        private string _oldId;
+
         public EditItemUI()
         {
             InitializeComponent();
@@ -16,15 +18,18 @@ namespace GothicQuestVerwaltung.UI
         : this()
         {
             Item.InsertItemDetails(inData, inCurrentItem, inEnabled);
+            _oldId = inCurrentItem.Id;
         }
 
         private void SaveItem(object sender, RoutedEventArgs e)
         {
+            Item.RuntimeData.Items.TryRemove(_oldId, out _);
             if(Item.RuntimeData.Items.ContainsKey(Item.CurrentItem.Id))
             {
                 Item.RuntimeData.Items.TryRemove(Item.CurrentItem.Id, out GothicItem item);
             }
             Item.RuntimeData.Items.TryAdd(Item.CurrentItem.Id, Item.CurrentItem.Clone());
+            _oldId = Item.CurrentItem.Id;
 
             Item.RuntimeData.Event.UpdateItem(Item.CurrentItem);
         }

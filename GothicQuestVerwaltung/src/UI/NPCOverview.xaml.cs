@@ -220,7 +220,7 @@ namespace GothicQuestVerwaltung.UI
 		{
 			System.Windows.Forms.FolderBrowserDialog folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
 
-			folderBrowserDialog.SelectedPath = this.PathInput.Text ?? System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+			folderBrowserDialog.SelectedPath = string.IsNullOrEmpty(this.PathInput.Text) ? System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) : this.PathInput.Text;
 
 			System.Windows.Forms.DialogResult result = folderBrowserDialog.ShowDialog();
 

@@ -54,7 +54,7 @@ namespace GothicQuestVerwaltung.UI
 		{
 			System.Windows.Forms.FolderBrowserDialog folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
 
-			folderBrowserDialog.SelectedPath = this.DialogSavePath.Text ?? System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+			folderBrowserDialog.SelectedPath = string.IsNullOrEmpty(this.DialogSavePath.Text) ? System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) : this.DialogSavePath.Text;
 
 			System.Windows.Forms.DialogResult result = folderBrowserDialog.ShowDialog();
 

@@ -71,7 +71,11 @@ namespace GothicQuestVerwaltung.UI.Parts
 			var link = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "FAQ", HelpLink);
 
 			var path = "file://" + link;
-			Process.Start(GetDefaultBrowserPath(),"\"" + path + "\"");
+			var browserPath = GetDefaultBrowserPath();
+			if (browserPath == null)
+				Process.Start(link);
+			else
+				Process.Start(browserPath,"\"" + path + "\"");
 
 			var window = Window.GetWindow(this);
 			(window as IHasRuntimeData).RuntimeData.Event.HelpChanged(false);

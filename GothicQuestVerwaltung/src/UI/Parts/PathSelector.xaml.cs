@@ -130,7 +130,7 @@ namespace GothicQuestVerwaltung.UI.Parts
 		private void SomethingDropped(object sender, DragEventArgs e)
 		{
 			var files = (string[])e.Data.GetData(DataFormats.FileDrop);
-			if (files.Length == 1)
+			if (files?.Length == 1)
 			{
 				var file = files[0];
 				if (string.IsNullOrEmpty(Extensions))
