@@ -173,8 +173,7 @@ namespace DataAccess.MSSQL
         tmpConnect.Open();
         SqlCommand tmpComm = new SqlCommand(tmpQuery.ToString(), tmpConnect);
         DataTable tmpDatatable = new DataTable();
-        using (SqlDataReader tmpReader = tmpComm.ExecuteReader())
-          tmpDatatable.Load(tmpReader);
+        tmpDatatable.Load(tmpComm.ExecuteReader());
         tmpConnect.Close();
         return tmpDatatable.Rows;
       }
